@@ -22,11 +22,12 @@ public class StartMenu : MonoBehaviour
 
     private void Update()
     {
-        // Closing the credits clears creditsOpen, so Escape can quit again from FPCamera.
+        // creditsOpen follows the panel as it was when the frame began, so the Escape that closes
+        // the credits does not also quit from FPCamera; a later Escape does.
+        creditsOpen = credits && credits.activeSelf;
         if (credits && Input.GetKeyDown(KeyCode.Escape))
         {
             credits.SetActive(false);
-            creditsOpen = false;
         }
     }
 }

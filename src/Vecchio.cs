@@ -59,8 +59,8 @@ public class Vecchio : MonoBehaviour
         reputation = GameObject.Find("GUI").GetComponent<Reputation>();
         target = GameObject.Find("Infermieramentaziona").transform;
         Transform t = GameObject.Find("Richieste").transform;
-        // Only as many slots as Richieste has children are filled; the rest of the ten stay null,
-        // yet NewRichiesta draws from all ten.
+        // One slot per child of Richieste, so NewRichiesta draws only filled requests.
+        richieste = new Richiesta[t.childCount];
         for (byte i = (byte)t.childCount, x = 0; x < i; x++) richieste[x] = t.GetChild(x).GetComponent<Richiesta>();
     }
 
@@ -183,7 +183,7 @@ public class Vecchio : MonoBehaviour
         reputation.Reputazionazione += punti;
     }
 
-    public void Muori(sbyte punti, bool daSolo)
+    public void Muori(sbyte punti, bool daSolo = false)
     {
         PuliziaKontatti c = GetComponent<PuliziaKontatti>();
         c.enabled = true;
