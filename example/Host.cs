@@ -1,5 +1,4 @@
-// The host's part, played by this example: builds in code the scene the scripts expect (sprites, clips
-// and models are blank placeholders with names), runs frames and feeds keyboard and mouse.
+// The host's part: builds the scene in code (art and sound are named placeholders), runs frames, feeds input.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -11,8 +10,8 @@ public static class Host
 {
     static readonly string[] items = { "Siringa", "Pasticche", "Carta Igienica", "Cibo" };
 
-    // Residents walk in from the right toward SpawnTarget, ahead of the nurse within reach; the items stand
-    // a quarter turn or more to her right. Random is seeded, so the same input gives the same run.
+    // Residents walk in toward SpawnTarget, ahead of the nurse; the items stand a quarter turn or more to
+    // her right. Random is seeded, so the same input gives the same run.
     public static void Build()
     {
         Engine.Reset();

@@ -8,6 +8,7 @@ public class StartMenu : MonoBehaviour
     public void Play() {
         InGameHUD.SetActive(true);
         gameObject.SetActive(false);
+        creditsOpen = false;
         // Restores normal time and locks and hides the cursor for mouse look.
         Time.timeScale = 1f;
         Cursor.lockState = CursorLockMode.Locked;
@@ -22,8 +23,8 @@ public class StartMenu : MonoBehaviour
 
     private void Update()
     {
-        // creditsOpen follows the panel as it was when the frame began, so the Escape that closes
-        // the credits does not also quit from FPCamera; a later Escape does.
+        // creditsOpen follows the panel as it was when the frame began (Play, hiding the menu, clears
+        // it), so the Escape that closes the credits does not also quit from FPCamera; a later one does.
         creditsOpen = credits && credits.activeSelf;
         if (credits && Input.GetKeyDown(KeyCode.Escape))
         {

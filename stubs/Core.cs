@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine;
+#pragma warning disable CS0660, CS0661 // == is Unity's; Equals stays reference equality
 
 public class Object
 {
@@ -16,8 +17,6 @@ public class Object
     public static implicit operator bool(Object o) => o is not null && !o.destroyed;
     public static bool operator ==(Object a, Object b) => ReferenceEquals(a, b) || (!a && !b);
     public static bool operator !=(Object a, Object b) => !(a == b);
-    public override bool Equals(object o) => ReferenceEquals(this, o);
-    public override int GetHashCode() => base.GetHashCode();
 
     // Takes effect at the end of the frame.
     public static void Destroy(Object o) => Engine.doomed.Add(o);

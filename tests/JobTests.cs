@@ -67,17 +67,19 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void StartMenu_PlayShowsTheHudAndRunsTime()
+    public void StartMenu_PlayShowsTheHudAndRunsTimeThenEscapeQuits()
     {
         Run("1");
         Assert.Equal(0, Time.timeScale);
         Assert.False(Shown("HUD"));
-        Run("send Menu Play", "1");
+        Run("send Menu Credits", "Escape", "send Menu Play", "1");
         Assert.True(Shown("HUD"));
         Assert.False(Shown("Menu"));
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.False(Cursor.visible);
+        Run("Escape");
+        Assert.True(Application.hasQuit);
     }
 
     [Fact]
@@ -185,18 +187,19 @@ public class JobTests : IDisposable
         Assert.True(v.camminata.enabled);
         Until(() => !v.goToSpawnTarget);
         Assert.InRange(v.transform.position.x, 0.5f, 1.5f);
+        Run("250");
+        Assert.True(Vector3.Distance(v.transform.position, GameObject.Find("SpawnTarget").transform.position) < 2.5f);
         Until(() => v.GetCurrenteRequest());
         Assert.True(v.img.activeSelf);
         Assert.Equal(v.GetCurrenteRequest().sprite, v.Fumetto.sprite);
+        float fill = v.Tempo.fillAmount;
         Run("50");
-        Assert.InRange(v.Tempo.fillAmount, 0.9f, 0.99f);
+        Assert.Equal(fill - 1 / v.GetCurrenteRequest().tempo, v.Tempo.fillAmount, 2);
         Assert.Equal(v.colore.Evaluate(v.Tempo.fillAmount).g, v.Tempo.color.g, 3);
-        Vector3 away = v.transform.position;
-        away.y = 0;
-        Assert.True(Vector3.Dot(v.GetComponentInChildren<Canvas>().transform.forward, away.normalized) > 0.99f);
+        Assert.True(Vector3.Dot(v.GetComponentInChildren<Canvas>().transform.forward, v.transform.position.normalized) > 0.99f);
         AudioSource voice = v.GetComponent<AudioSource>();
-        Until(() => voice.clip.name.StartsWith("Frase"));
-        Assert.True(voice.isPlaying && voice.time == 0);
+        Until(() => voice.clip.name.StartsWith("Frase") && voice.time == 0);
+        Assert.True(voice.isPlaying);
     }
 
     [Fact]
