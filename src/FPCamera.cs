@@ -14,6 +14,7 @@ public class FPCamera : MonoBehaviour
     void Start()
     {
         Angle = transform.rotation.eulerAngles;
+        if (Angle.x > 180) Angle.x -= 360;
     }
 
     private void LateUpdate()
