@@ -67,14 +67,14 @@ public class Inventario : MonoBehaviour
         // Only objects tagged Item or Vecchio within distanzaRaccogli are outlined or usable.
         if (Physics.Raycast(cam.transform.position, cam.transform.forward, out hit, distanzaRaccogli) && (hit.transform.CompareTag("Item") || hit.transform.CompareTag("Vecchio")))
         {
-            Outline x = hit.transform.GetComponent<Outline>();
-            if (x != null)
+            Outline outline = hit.transform.GetComponent<Outline>();
+            if (outline != null)
             {
-                x.enabled = true;
+                outline.enabled = true;
                 // Only one outline stays lit: the previous one turns off when a different object
                 // is looked at.
-                if (x != oldOutline && oldOutline != null) oldOutline.enabled = false;
-                oldOutline = x;
+                if (outline != oldOutline && oldOutline != null) oldOutline.enabled = false;
+                oldOutline = outline;
             }
             if (Input.GetKeyDown(Raccogli) && hit.transform.CompareTag("Item"))
             {
