@@ -22,7 +22,7 @@ public class Reputation : MonoBehaviour
             if (fillArea != null) {
                 fillArea.enabled = false;
                 // The gradient is sampled at reputation/100, e.g. 40 gives 0.4.
-                fillArea.color = colore.Evaluate(((float) reputation) / 100f);
+                fillArea.color = colore.Evaluate(reputation / 100f);
                 fillArea.enabled = true;
             }
             if (USUCK != null) {

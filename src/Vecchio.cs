@@ -195,17 +195,17 @@ public class Vecchio : MonoBehaviour
         // a corpse.
         Destroy(GetComponent<NavMeshAgent>());
         Destroy(GetComponent<Outline>());
-        Destroy(GetComponent<Vecchio>().camminata);
-        Destroy(GetComponent<Vecchio>().img.transform.parent.gameObject);
+        Destroy(camminata);
+        Destroy(img.transform.parent.gameObject);
 
         Rigidbody r = GetComponent<Rigidbody>();
         r.isKinematic = false;
         r.useGravity = true;
         // Killed by the nurse, the body is thrown along her first child's forward; dying alone, it
         // falls backwards.
-        if(!daSolo) r.AddForce(target.GetChild(0).transform.forward * 33f, ForceMode.Impulse);
+        if(!daSolo) r.AddForce(target.GetChild(0).forward * 33f, ForceMode.Impulse);
         else r.AddForce(transform.forward * -25f, ForceMode.Impulse);
         // This component removes itself last, so no further Update runs on the corpse.
-        Destroy(GetComponent<Vecchio>());
+        Destroy(this);
     }
 }
